@@ -1,0 +1,6 @@
+public enum EDayType
+{
+    Collected,
+    Current,
+    ToCollect
+}

@@ -1,0 +1,6 @@
+public enum EMapLocationType
+{
+    Locked,
+    Unlocked,
+    Current
+}
