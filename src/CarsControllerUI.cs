@@ -172,9 +172,9 @@ public class CarsControllerUI : MonoBehaviour
 
     private float FindClosest(float currPos)
     {
-        // Ceil picks the position at or after currPos. For example, 0.3 with an offset of 0.25
-        // gives index 2.
-        var idx = Mathf.CeilToInt(currPos / carOffset);
+        // Floor picks the position at or before currPos, and the comparison below chooses between
+        // it and the next one. For example, 0.3 with an offset of 0.25 gives index 1.
+        var idx = Mathf.FloorToInt(currPos / carOffset);
 
         if(idx < 0)
         {
@@ -188,7 +188,7 @@ public class CarsControllerUI : MonoBehaviour
 
         // This compares against cars.Count, not carsPositions.Count. The two lists have equal
         // length, which keeps idx + 1 in range.
-        if(idx == 0 || idx == cars.Count - 1)
+        if(idx == cars.Count - 1)
         {
             return carsPositions[idx];
         }

@@ -144,6 +144,7 @@ public class GarageScreenUI : MonoBehaviour
         // HasEnoughCoins is true.
         GameData.Instance.DeductCoins(selectedCar.carSkin.SkinPrice);
         GameData.Instance.UnockSkinId(selectedCar.carSkin.SkinId);
+        GameData.Instance.SetSkinId(selectedCar.carSkin.SkinId);
         selectedCar.SetPrice(0);
         buyButton.Active = false;
         ApplySelectedCar();

@@ -133,7 +133,7 @@ namespace UnityEngine
 
         public void Render()
         {
-            if (targetTexture != null) targetTexture.name = "render of " + name;
+            if (targetTexture != null) targetTexture.name = "render of " + gameObject.name;
         }
     }
 
