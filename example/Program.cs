@@ -71,9 +71,7 @@ public static class Program
                 Engine.Run(float.Parse(argument));
                 return true;
             case "garage" when argument == "open":
-                scene.GarageScreen.TakeRenderFromCamera();
-                scene.GarageScreen.OnBeforeShowScreen();
-                scene.GarageScreen.OnShowScreen();
+                scene.OpenGarage();
                 return true;
             case "garage" when argument == "close":
                 scene.GarageScreen.OnHideScreen();

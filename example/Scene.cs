@@ -93,12 +93,8 @@ public class Scene
 
     void BuildMap()
     {
-        var settings = Engine.Set(ScriptableObject.CreateInstance<MapSettings>(), ("locations", new List<MapLocationType>
-        {
-            new MapLocationType { eMapLocationType = EMapLocationType.Locked, locationBackgroundColor = new Color(0.5f, 0.5f, 0.5f) },
-            new MapLocationType { eMapLocationType = EMapLocationType.Unlocked, locationBackgroundColor = new Color(0, 0, 1) },
-            new MapLocationType { eMapLocationType = EMapLocationType.Current, locationBackgroundColor = new Color(0, 1, 0) },
-        }));
+        var settings = Engine.Set(ScriptableObject.CreateInstance<MapSettings>(), ("locations", Enum.GetValues<EMapLocationType>()
+            .Select(type => new MapLocationType { eMapLocationType = type, locationBackgroundColor = new[] { new Color(0.5f, 0.5f, 0.5f), new Color(0, 0, 1), new Color(0, 1, 0) }[(int)type] }).ToList()));
         // The buttons are made before the map screen, so that their Start (locked colour) runs
         // before the screen's Start styles them.
         WorldButtons = ConfigData.Current.WorldsConfig.WorldConfigList.Select(world =>
@@ -123,17 +119,11 @@ public class Scene
 
     void BuildCalendar()
     {
-        var settings = Engine.Set(ScriptableObject.CreateInstance<DayTypeSettings>(), ("days", new List<DayType>
-        {
-            new DayType { eDayType = EDayType.Collected, dayBackgroundColor = new Color(0, 1, 0), dayMultiplierColor = Color.white,
-                dayNumberBackgroundColor = new Color(0, 0.5f, 0), dayCoinSprite = new Sprite { name = "coin" } },
-            new DayType { eDayType = EDayType.Current, dayBackgroundColor = new Color(1, 1, 0), dayMultiplierColor = new Color(0, 0, 0),
-                dayNumberBackgroundColor = new Color(1, 0.5f, 0), dayCoinSprite = new Sprite { name = "shiny coin" } },
-            new DayType { eDayType = EDayType.ToCollect, dayBackgroundColor = new Color(0.5f, 0.5f, 0.5f), dayMultiplierColor = Color.white,
-                dayNumberBackgroundColor = new Color(0.3f, 0.3f, 0.3f), dayCoinSprite = new Sprite { name = "grey coin" } },
-        }));
+        var colours = new[] { new Color(0, 1, 0), new Color(1, 1, 0), new Color(0.5f, 0.5f, 0.5f) };
+        var settings = Engine.Set(ScriptableObject.CreateInstance<DayTypeSettings>(), ("days", Enum.GetValues<EDayType>()
+            .Select(type => new DayType { eDayType = type, dayBackgroundColor = colours[(int)type], dayNumberBackgroundColor = colours[(int)type],
+                dayMultiplierColor = Color.white, dayCoinSprite = new Sprite { name = type + " coin" } }).ToList()));
         var calendar = Go("Calendar");
-        var collected = settings.GetDaySettings(EDayType.Collected);
         DayItems = Enumerable.Range(0, 7).Select(_ =>
         {
             var day = Go("Day", calendar);
@@ -145,8 +135,8 @@ public class Scene
             var item = Add<DayItemUI>(day, ("dayBackground", background), ("dayNumberBackground", numberBackground),
                 ("dayCoin", New<Image>("Coin", day)), ("checkmark", checkmark),
                 ("dayMultiplierText", New<Text>("Multiplier", day)), ("dayNumberText", New<Text>("Number", numberBackground.gameObject)),
-                ("colorizeDayBackgroundTween", Tween(day, background, collected.dayBackgroundColor)),
-                ("colorizeDayNumberBackgroundTween", Tween(numberBackground.gameObject, numberBackground, collected.dayNumberBackgroundColor)),
+                ("colorizeDayBackgroundTween", Tween(day, background, colours[0])),
+                ("colorizeDayNumberBackgroundTween", Tween(numberBackground.gameObject, numberBackground, colours[0])),
                 ("checkmarkAppearTween", checkmarkTween));
             checkmarkTween.onComplete.AddListener(item.OnCheckmarkAppeared);
             return item;
@@ -172,6 +162,16 @@ public class Scene
         NewButton("Collect", popup, OfflineReward.Collect);
         doubleButton.OnClick.AddListener(OfflineReward.CollectDouble);
         popup.SetActive(false);
+    }
+
+    /// <summary>
+    /// The garage screen's show events, in the order its UI sends them.
+    /// </summary>
+    public void OpenGarage()
+    {
+        GarageScreen.TakeRenderFromCamera();
+        GarageScreen.OnBeforeShowScreen();
+        GarageScreen.OnShowScreen();
     }
 
     /// <summary>

@@ -60,30 +60,23 @@ namespace DG.Tweening
         Vector3 startV3;
         Color startColor;
         Coroutine playing;
-        bool complete;
 
         public void DOPlay()
         {
-            if (playing != null || complete) return;
+            if (playing != null) return;
             if (!hasStart)
             {
                 hasStart = true;
                 startV3 = target.transform.localScale;
                 startColor = (target as Graphic)?.color ?? default;
             }
-            playing = StartCoroutine(Tween.Play(duration, Apply, () =>
-            {
-                playing = null;
-                complete = true;
-                onComplete.Invoke();
-            }));
+            playing = StartCoroutine(Tween.Play(duration, Apply, onComplete.Invoke));
         }
 
         public void DORewind()
         {
-            if (playing != null) StopCoroutine(playing);
+            StopCoroutine(playing);
             playing = null;
-            complete = false;
             if (hasStart) Apply(0);
         }
 

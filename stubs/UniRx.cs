@@ -9,30 +9,19 @@ namespace UniRx
 {
     public struct Unit { }
 
-    sealed class Observer<T> : IObserver<T>
+    sealed class Subscription<T> : IObserver<T>, IDisposable
     {
-        readonly Action<T> onNext;
-        public Observer(Action<T> onNext) { this.onNext = onNext; }
+        public Action<T> onNext;
+        public Action dispose;
         public void OnNext(T value) => onNext(value);
         public void OnError(Exception error) => Debug.LogException(error);
         public void OnCompleted() { }
+        public void Dispose() => dispose?.Invoke();
     }
 
-    sealed class Disposable : IDisposable
+    sealed class Source<T> : IObservable<T>
     {
-        Action dispose;
-        public Disposable(Action dispose) { this.dispose = dispose; }
-        public void Dispose()
-        {
-            dispose?.Invoke();
-            dispose = null;
-        }
-    }
-
-    sealed class AnonymousObservable<T> : IObservable<T>
-    {
-        readonly Func<IObserver<T>, IDisposable> subscribe;
-        public AnonymousObservable(Func<IObserver<T>, IDisposable> subscribe) { this.subscribe = subscribe; }
+        public Func<IObserver<T>, IDisposable> subscribe;
         public IDisposable Subscribe(IObserver<T> observer) => subscribe(observer);
     }
 
@@ -57,28 +46,27 @@ namespace UniRx
         {
             observers.Add(observer);
             observer.OnNext(value);
-            return new Disposable(() => observers.Remove(observer));
+            return new Subscription<T> { dispose = () => observers.Remove(observer) };
         }
     }
 
     public static class Observable
     {
-        /// <summary>Runs the coroutine on the frame loop when subscribed.</summary>
-        public static IObservable<Unit> FromCoroutine(Func<IEnumerator> coroutine) =>
-            new AnonymousObservable<Unit>(observer =>
+        static IObservable<T> OnFrames<T>(Func<IObserver<T>, IEnumerator> routine) => new Source<T>
+        {
+            subscribe = observer =>
             {
-                var routine = Engine.Run(coroutine());
-                return new Disposable(() => Engine.routines.Remove(routine));
-            });
+                var coroutine = Engine.Run(routine(observer));
+                return new Subscription<T> { dispose = () => Engine.routines.Remove(coroutine) };
+            }
+        };
+
+        /// <summary>Runs the coroutine on the frame loop when subscribed.</summary>
+        public static IObservable<Unit> FromCoroutine(Func<IEnumerator> coroutine) => OnFrames<Unit>(_ => coroutine());
 
         /// <summary>The current value at once, then once a frame when it changed.</summary>
         public static IObservable<TProperty> ObserveEveryValueChanged<TSource, TProperty>(this TSource source, Func<TSource, TProperty> selector)
-            where TSource : class =>
-            new AnonymousObservable<TProperty>(observer =>
-            {
-                var routine = Engine.Run(Watch(source, selector, observer));
-                return new Disposable(() => Engine.routines.Remove(routine));
-            });
+            where TSource : class => OnFrames<TProperty>(observer => Watch(source, selector, observer));
 
         static IEnumerator Watch<TSource, TProperty>(TSource source, Func<TSource, TProperty> selector, IObserver<TProperty> observer)
         {
@@ -94,9 +82,8 @@ namespace UniRx
             }
         }
 
-        public static IDisposable Subscribe<T>(this IObservable<T> source) => source.Subscribe(new Observer<T>(_ => { }));
-
-        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext) => source.Subscribe(new Observer<T>(onNext));
+        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext = null) =>
+            source.Subscribe(new Subscription<T> { onNext = onNext ?? (_ => { }) });
 
         /// <summary>Disposes when the GameObject is destroyed.</summary>
         public static T AddTo<T>(this T disposable, GameObject gameObject) where T : IDisposable
