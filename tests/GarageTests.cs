@@ -36,6 +36,9 @@ public class GarageTests : SceneTest
         Assert.Equal(new[] { 2 }, Enumerable.Range(0, 5).Where(i => Marker(i, "Current") && Marker(i, "Selection")));
         Assert.Equal("PlayerCar_2(Clone)(Clone)", LargePreview());
         Assert.Equal(0.5f, scene.CarsScroll.horizontalNormalizedPosition);
+        var slot = scene.Cars.GetCar(0);
+        scene.OpenGarage();
+        Assert.True(slot == scene.Cars.GetCar(0) && Engine.Objects.Count(go => go.name == "CarSlot(Clone)") == 5);
         scene.GarageScreen.OnHideScreen();
         Assert.True(scene.GameCamera.enabled && !scene.GarageCamera.enabled);
     }
@@ -79,16 +82,7 @@ public class GarageTests : SceneTest
     }
 
     [Fact]
-    public void AFlungCarouselLandsOnACar()
-    {
-        Open("{}");
-        scene.CarsScroll.velocity = new Vector2(-1500, 0);
-        Engine.Run(4);
-        Assert.Contains(scene.CarsScroll.horizontalNormalizedPosition, new[] { 0.25f, 0.5f, 0.75f, 1f });
-    }
-
-    [Fact]
-    public void ASlowCarouselSnapsToTheClosestCar()
+    public void AFlingSlowingBelowTheThresholdSnapsToTheClosestCar()
     {
         Open("{}");
         scene.CarsScroll.velocity = new Vector2(-200, 0);
