@@ -14,15 +14,12 @@ public class Scene
 {
     public PlayerCar Car;
     public GameObject Jet;
-    public GameObject Garage;
     public GarageScreenUI GarageScreen;
     public ScrollRect CarsScroll;
     public CarsControllerUI Cars;
     public Camera GameCamera, GarageCamera;
     public MapLocationButtonUI1[] WorldButtons;
     public DaysController Days;
-    public DayItemUI[] DayItems;
-    public OfflineReward OfflineReward;
     public GameObject NoAdsButton;
     public Rotator Rotator;
     bool dailyReady;
@@ -66,15 +63,15 @@ public class Scene
 
     void BuildGarage()
     {
-        Garage = Go("Garage");
+        var garage = Go("Garage");
         GameCamera = New<Camera>("GameCamera", null);
         GarageCamera = New<Camera>("GarageCamera", null);
         GarageCamera.enabled = false;
-        var buy = NewButton("Buy", Garage, () => GarageScreen.Buy());
-        var use = NewButton("Use", Garage, () => GarageScreen.Use());
+        var buy = NewButton("Buy", garage, () => GarageScreen.Buy());
+        var use = NewButton("Use", garage, () => GarageScreen.Use());
         buy.gameObject.SetActive(false);
         use.gameObject.SetActive(false);
-        CarsScroll = New<ScrollRect>("CarsScroll", Garage);
+        CarsScroll = New<ScrollRect>("CarsScroll", garage);
         CarsScroll.content = Go("Content", CarsScroll.gameObject).transform;
 
         var slot = Go("CarSlot");
@@ -84,9 +81,9 @@ public class Scene
             ("priceBlock", Add<PriceUI>(price, ("priceText", Add<Text>(price)))));
         Engine.Asset(slot);
 
-        Cars = New<CarsControllerUI>("Cars", Garage, ("carItemPrefab", item), ("carsScroll", CarsScroll), ("speedThreshold", 100f));
-        GarageScreen = Add<GarageScreenUI>(Garage, ("background", New<RawImage>("Background", Garage)),
-            ("gameCamera", GameCamera), ("garageCamera", GarageCamera), ("currentCarRoot", Go("CurrentCar", Garage).transform),
+        Cars = New<CarsControllerUI>("Cars", garage, ("carItemPrefab", item), ("carsScroll", CarsScroll), ("speedThreshold", 100f));
+        GarageScreen = Add<GarageScreenUI>(garage, ("background", New<RawImage>("Background", garage)),
+            ("gameCamera", GameCamera), ("garageCamera", GarageCamera), ("currentCarRoot", Go("CurrentCar", garage).transform),
             ("buyButton", Add<SelectableUI>(buy.gameObject, ("button", buy))),
             ("useButton", Add<SelectableUI>(use.gameObject, ("button", use))), ("carsController", Cars));
     }
@@ -124,7 +121,7 @@ public class Scene
             .Select(type => new DayType { eDayType = type, dayBackgroundColor = colours[(int)type], dayNumberBackgroundColor = colours[(int)type],
                 dayMultiplierColor = Color.white, dayCoinSprite = new Sprite { name = type + " coin" } }).ToList()));
         var calendar = Go("Calendar");
-        DayItems = Enumerable.Range(0, 7).Select(_ =>
+        var days = Enumerable.Range(0, 7).Select(_ =>
         {
             var day = Go("Day", calendar);
             var background = Add<Image>(day);
@@ -141,7 +138,7 @@ public class Scene
             checkmarkTween.onComplete.AddListener(item.OnCheckmarkAppeared);
             return item;
         }).ToArray();
-        Days = Add<DaysController>(calendar, ("days", DayItems), ("daySettings", settings));
+        Days = Add<DaysController>(calendar, ("days", days), ("daySettings", settings));
     }
 
     static DOTweenAnimation Tween(GameObject go, Graphic target, Color endValue) =>
@@ -156,11 +153,11 @@ public class Scene
         var popup = Go("DailyReward");
         Add<UIElement>(popup, ("elementName", "DailyReward"), ("elementCategory", "MainScreen"));
         var doubleButton = New<UIButton>("Double", popup);
-        OfflineReward = Add<OfflineReward>(offline, ("coinsParticles", New<ParticleSystem>("Coins", offline)), ("Target", target.transform),
+        var offlineReward = Add<OfflineReward>(offline, ("coinsParticles", New<ParticleSystem>("Coins", offline)), ("Target", target.transform),
             ("particleSpeed", 5f), ("rewardText", New<Text>("Reward", popup)), ("rewardTextDouble", New<Text>("RewardDouble", popup)),
             ("doubleRewardButton", doubleButton));
-        NewButton("Collect", popup, OfflineReward.Collect);
-        doubleButton.OnClick.AddListener(OfflineReward.CollectDouble);
+        NewButton("Collect", popup, offlineReward.Collect);
+        doubleButton.OnClick.AddListener(offlineReward.CollectDouble);
         popup.SetActive(false);
     }
 
