@@ -95,6 +95,10 @@ public class AirplaneManager : MonoBehaviour
 
     private void LateUpdate()
     {
+        if (currentPlayer == null)
+        {
+            return;
+        }
         switch (currnetState)
         {
             case State.PreArmed:

@@ -157,6 +157,7 @@ public class CarsControllerUI : MonoBehaviour
         if(crntHSpeed < speedThreshold && prevHSpeed > crntHSpeed)
         {
             carsScroll.velocity = Vector2Int.zero;
+            prevHSpeed = 0;
             MoveToClosest();
             return;
         }

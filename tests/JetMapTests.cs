@@ -51,6 +51,13 @@ public class JetMapTests : SceneTest
         Assert.False(scene.Jet.activeSelf);
         Drive(newCar, PlayerCar.State.WaitForStop, 150, 1);
         Assert.True(scene.Jet.activeSelf);
+        var log = new System.IO.StringWriter();
+        var stdout = System.Console.Out;
+        System.Console.SetOut(log);
+        PlayerProxy.Instance.CurrentPlayer.Value = null;
+        Engine.Run(1);
+        System.Console.SetOut(stdout);
+        Assert.DoesNotContain("exception", log.ToString());
     }
 
     [Fact]
