@@ -25,7 +25,7 @@ public class AirplaneManager : MonoBehaviour
     
     private PlayerCar currentPlayer;
     private Vector3 iVelocity;
-    State currnetState;
+    State currentState;
 
     void Start()
     {
@@ -68,7 +68,7 @@ public class AirplaneManager : MonoBehaviour
     {
         // Repeated requests for the current state are ignored, so the fly-away tween is never
         // started twice.
-        if (currnetState == newState)
+        if (currentState == newState)
         {
             return;
         }
@@ -90,7 +90,7 @@ public class AirplaneManager : MonoBehaviour
                 break;
         }
 
-        currnetState = newState;
+        currentState = newState;
     }
 
     private void LateUpdate()
@@ -99,7 +99,7 @@ public class AirplaneManager : MonoBehaviour
         {
             return;
         }
-        switch (currnetState)
+        switch (currentState)
         {
             case State.PreArmed:
                 // The jet appears only once the car climbs above minimalHeight, and starts leaving

@@ -63,7 +63,7 @@ public struct DailyReward
             // This interval uses local time (DateTime.Now), while lastCollectedTime uses UtcNow.
             var daysSinceStart = DateTime.Now - GameData.Instance.LastDailyActivity;
 
-            if (daysSinceStart.TotalMinutes > GameSettings.Instance.MinutesBettwenDailyReward)
+            if (daysSinceStart.TotalMinutes > GameSettings.Instance.MinutesBetweenDailyReward)
             {
                 timeToShiftCheck = 86400d;
                 
@@ -87,7 +87,7 @@ public struct DailyReward
             {
                 // Minutes still missing are converted to seconds. For example, 30 minutes left
                 // gives 1800.
-                timeToShiftCheck = (GameSettings.Instance.MinutesBettwenDailyReward - daysSinceStart.TotalMinutes) * 60;
+                timeToShiftCheck = (GameSettings.Instance.MinutesBetweenDailyReward - daysSinceStart.TotalMinutes) * 60;
                 
                 return false;
             }

@@ -54,7 +54,7 @@ public class GameData
 
     public void DeductCoins(int amount) => Coins -= amount;
 
-    public void UnockSkinId(int skinId)
+    public void UnlockSkinId(int skinId)
     {
         if (!AvailableCarSkins.Contains(skinId))
         {

@@ -9,6 +9,6 @@ public class GameSettings
     /// Percentage chance, from 0 to 100, that the jet is armed for a run.
     /// </summary>
     public float JetOnSky = 50;
-    public int MinutesBettwenDailyReward = 60;
+    public int MinutesBetweenDailyReward = 60;
     public float RewardMultiply = 1;
 }

@@ -143,7 +143,7 @@ public class GarageScreenUI : MonoBehaviour
         // Coins are deducted here without a check. The buy button is only made interactable when
         // HasEnoughCoins is true.
         GameData.Instance.DeductCoins(selectedCar.carSkin.SkinPrice);
-        GameData.Instance.UnockSkinId(selectedCar.carSkin.SkinId);
+        GameData.Instance.UnlockSkinId(selectedCar.carSkin.SkinId);
         GameData.Instance.SetSkinId(selectedCar.carSkin.SkinId);
         selectedCar.SetPrice(0);
         buyButton.Active = false;

@@ -66,7 +66,7 @@ public class OfflineReward : MonoBehaviour
         var span = now - GameData.Instance.LastDailyActivity;
 
         // The reward is given only when the away time exceeds the configured minimum, in minutes.
-        if (span.TotalMinutes > GameSettings.Instance.MinutesBettwenDailyReward)
+        if (span.TotalMinutes > GameSettings.Instance.MinutesBetweenDailyReward)
         {
             var offlineKoef = GameData.Instance.GetCurrentOfflineKoeff();
             // Whole minutes away, scaled by the offline factor and the global multiplier and
