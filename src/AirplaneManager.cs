@@ -32,9 +32,9 @@ public class AirplaneManager : MonoBehaviour
         airPlaneObject.SetActive(false);
         // Follows player changes; each car's state subscription is tied to that car's GameObject
         // and ends when it is destroyed.
-        PlayerProxy.Instance.CurrentPlayer.Subscribe(a =>
+        PlayerProxy.Instance.CurrentPlayer.Subscribe(player =>
         {
-            currentPlayer = a;
+            currentPlayer = player;
             if (currentPlayer != null)
             {
                 currentPlayer.ObserveEveryValueChanged(s => s.CurrentState)

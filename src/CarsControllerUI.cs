@@ -218,12 +218,12 @@ public class CarsControllerUI : MonoBehaviour
 
         carOffset = 1f / (cars.Count - 1);
 
-        var idx = 0f;
+        var position = 0f;
 
         for(var i = 0; i < cars.Count; i++)
         {
-            carsPositions.Add(idx);
-            idx += carOffset;
+            carsPositions.Add(position);
+            position += carOffset;
         }
     }
 

@@ -61,9 +61,9 @@ public struct DailyReward
         else
         {
             // This interval uses local time (DateTime.Now), while lastCollectedTime uses UtcNow.
-            var daysSinceStart = DateTime.Now - GameData.Instance.LastDailyActivity;
+            var timeSinceLastActivity = DateTime.Now - GameData.Instance.LastDailyActivity;
 
-            if (daysSinceStart.TotalMinutes > GameSettings.Instance.MinutesBetweenDailyReward)
+            if (timeSinceLastActivity.TotalMinutes > GameSettings.Instance.MinutesBetweenDailyReward)
             {
                 timeToShiftCheck = 86400d;
                 
@@ -78,7 +78,7 @@ public struct DailyReward
 
                 // The minutes are truncated to int before multiplying, and the result is rounded
                 // up. For example, 90.7 minutes with factors 1, 1 and 1.5 gives 135.
-                dailyRewardVal = Mathf.CeilToInt((int)daysSinceStart.TotalMinutes * currentOfflineKoeff * GameSettings.Instance.RewardMultiply *
+                dailyRewardVal = Mathf.CeilToInt((int)timeSinceLastActivity.TotalMinutes * currentOfflineKoeff * GameSettings.Instance.RewardMultiply *
                                                     Constants.DailyRewardConstants.DAILY_REWARD_COEFS[dayNumber]);
 
                 return true;
@@ -87,7 +87,7 @@ public struct DailyReward
             {
                 // Minutes still missing are converted to seconds. For example, 30 minutes left
                 // gives 1800.
-                timeToShiftCheck = (GameSettings.Instance.MinutesBetweenDailyReward - daysSinceStart.TotalMinutes) * 60;
+                timeToShiftCheck = (GameSettings.Instance.MinutesBetweenDailyReward - timeSinceLastActivity.TotalMinutes) * 60;
                 
                 return false;
             }

@@ -71,9 +71,9 @@ public class OfflineReward : MonoBehaviour
             var offlineKoef = GameData.Instance.GetCurrentOfflineKoeff();
             // Whole minutes away, scaled by the offline factor and the global multiplier and
             // rounded up; e.g. 90 min × 0.5 × 2 = 90 coins.
-            var mins = Mathf.CeilToInt((int) span.TotalMinutes * offlineKoef * GameSettings.Instance.RewardMultiply);
+            var coins = Mathf.CeilToInt((int) span.TotalMinutes * offlineKoef * GameSettings.Instance.RewardMultiply);
 
-            SetReward(mins);
+            SetReward(coins);
             UIManager.ShowUiElement("DailyReward", "MainScreen");
         }
     }
@@ -97,9 +97,9 @@ public class OfflineReward : MonoBehaviour
         {
             // The effect and closing run whether or not the ad finished; coins are added only when
             // the callback reports success.
-            BaiduAdManager.Instance.ShowRewardedVideo(a =>
+            BaiduAdManager.Instance.ShowRewardedVideo(success =>
             {
-                if (a)
+                if (success)
                 {
                     Analytic.ClaimDoubleReward();
                     GameData.Instance.AddCoins(reward * 2);
