@@ -156,7 +156,7 @@ public class CarsControllerUI : MonoBehaviour
         // not trigger at the start of a drag.
         if(crntHSpeed < speedThreshold && prevHSpeed > crntHSpeed)
         {
-            carsScroll.velocity = Vector2Int.zero;
+            carsScroll.velocity = Vector2.zero;
             prevHSpeed = 0;
             MoveToClosest();
             return;

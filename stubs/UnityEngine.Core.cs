@@ -20,13 +20,7 @@ namespace UnityEngine
     {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public static implicit operator Vector2(Vector2Int v) => new Vector2(v.x, v.y);
-    }
-
-    public struct Vector2Int
-    {
-        public int x, y;
-        public static Vector2Int zero => new Vector2Int();
+        public static Vector2 zero => new Vector2();
     }
 
     public struct Vector3
