@@ -89,6 +89,6 @@ public class JetMapTests : SceneTest
         var scene = Start();
         var start = scene.Rotator.transform.eulerAngles.y;
         Engine.Run(1);
-        Assert.Equal((start + 5) % 360, scene.Rotator.transform.eulerAngles.y, 2);
+        Assert.Equal((start + 5) % 360, scene.Rotator.transform.eulerAngles.y, 0.01f);
     }
 }
